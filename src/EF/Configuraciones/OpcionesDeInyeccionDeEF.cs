@@ -31,6 +31,14 @@ namespace Dalrazo.EF.Configuraciones
             void Configura(IServiceCollection p_servicios);
         }
 
+        ///<summary>
+        /// Configuración para un tipo de contexto de BD
+        /// </summary>
+        /// <typeparam name="T">El tipo del DbContext</typeparam>
+        public interface IConfiguracion<T> : IConfiguracion where T : DbContext
+        {
+        }
+
         //Añadimos configuraciones utilizando el uso de un tipo genérico del contexto de BD
         private class Configuracion<T> : IConfiguracion<T>
             where T: DbContext
@@ -60,8 +68,8 @@ namespace Dalrazo.EF.Configuraciones
                     switch (conexion.Controlador)
                     {
                         case ControladorBD.Oracle:
-                            // Oracle SQL is generated in the "11" compatibility mode.
-                            p_opciones.UseOracle(conexion.Conexion, options => options.UseOracleSQLCompatibility("11"));
+                            // Oracle SQL is generated in the Oracle 19 compatibility mode, the oldest the provider offers.
+                            p_opciones.UseOracle(conexion.Conexion, options => options.UseOracleSQLCompatibility(OracleSQLCompatibility.DatabaseVersion19));
                             break;
                         case ControladorBD.SqlLite:
                             p_opciones.UseSqlite(conexion.Conexion);
@@ -87,6 +95,7 @@ namespace Dalrazo.EF.Configuraciones
         /// </summary>
         internal void Configura(IServiceCollection p_servicios)
         {
+            p_servicios.AddScoped<ProveedorDeUnidadesDeTrabajoBase, ProveedorDeUnidadesDeTrabajoEF>();
             foreach (var conf in configuraciones)
             {
                 conf.Configura(p_servicios);

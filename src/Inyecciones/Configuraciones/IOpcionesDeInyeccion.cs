@@ -1,0 +1,9 @@
+namespace Dalrazo.Inyecciones.Configuraciones
+{
+    /// <summary>
+    /// Interface común para las opciones de la inyección de dependencias
+    /// </summary>
+    public interface IOpcionesDeInyeccion
+    {
+    }
+}
