@@ -144,10 +144,10 @@ namespace Dalrazo.Tests
         public async Task UnidadAdoAsincronaValidaYDescarta()
         {
             Monta();
-            var conexion = ConexionAdo();
             var unidad = Unidad("ado");
 
             await unidad.EmpiezaAsync();
+            var conexion = ConexionAdo();
             Inserta(unidad, conexion, "Ana");
             await unidad.ValidaAsync();
             await unidad.EmpiezaAsync();
