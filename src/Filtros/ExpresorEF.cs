@@ -17,7 +17,6 @@ namespace Dalrazo.Filtros
             // Convertidor turns the node text into the pattern value; the result is passed to LIKE
             // as a constant.
             object valor = Convertidor.DynamicInvoke(p_nodo.Texto);
-            UnaryExpression cte = Expression.Convert(Expression.Constant(valor), typeof(string));
             var like = typeof(DbFunctionsExtensions).GetMethod(nameof(DbFunctionsExtensions.Like), BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(DbFunctions), typeof(string), typeof(string) }, new ParameterModifier[0] { })!;
             // EF.Functions.Like is an extension method, so a null DbFunctions instance is passed
             // as its receiver and the call is translated to SQL LIKE.

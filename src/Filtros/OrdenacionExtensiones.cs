@@ -32,7 +32,7 @@ namespace Dalrazo.Filtros
             // Boxing to object lets every criterion share one selector type whatever the member
             // type is.
             var conversion = Expression.Convert(body, typeof(object));
-            Expression<Func<TObjeto, Object>> selector = (Expression<Func<TObjeto, Object>>)Expression.Lambda(conversion, new ParameterExpression[] { param });
+            var selector = Expression.Lambda<Func<TObjeto, Object>>(conversion, param);
             return new Criterio<TObjeto>() { Nombre = p_criterio.Nombre, Tipo = p_criterio.Tipo, Func = selector };
         }
 
