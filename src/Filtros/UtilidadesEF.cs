@@ -48,13 +48,13 @@ namespace Dalrazo.Filtros
         {
             // Paging only applies when a page size is given; a null size returns every row.
             if (p_elementos is null) return p_consulta;
-            int nPagina = p_elementos.Value;
-            int page = 1;
+            int elementosPorPagina = p_elementos.Value;
+            int pagina = 1;
             // A null page means the first page; pages are numbered from 1.
-            if (p_pagina.HasValue) page = p_pagina.Value;
+            if (p_pagina.HasValue) pagina = p_pagina.Value;
             // Skips the earlier pages, for example size 20 and page 3 skips 40 and takes 20. Page
             // 0 or less gives a negative skip.
-            return p_consulta.Skip(nPagina * (page - 1)).Take(nPagina);
+            return p_consulta.Skip(elementosPorPagina * (pagina - 1)).Take(elementosPorPagina);
         }
 
         /// <summary>

@@ -114,8 +114,8 @@ namespace Dalrazo.EF.Configuraciones
         {
             // Materialised into a list first, because the collection cannot change while it is
             // being enumerated.
-            var deq = configuraciones.Where(c => c is IConfiguracion<T>).ToList();
-            foreach (var c in deq)
+            var aQuitar = configuraciones.Where(c => c is IConfiguracion<T>).ToList();
+            foreach (var c in aQuitar)
             {
                 configuraciones.Remove(c);
             }

@@ -16,7 +16,7 @@ namespace Dalrazo.EF.Servicios
         /// <summary>
         /// Every configurator registered for this context type, across all database controllers.
         /// </summary>
-        private readonly IEnumerable<IConfiguradorDeContextoBd<TContexto>> p_configuradores;
+        private readonly IEnumerable<IConfiguradorDeContextoBd<TContexto>> configuradores;
         private readonly Bd.Modelos.ControladorBD controlador;
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace Dalrazo.EF.Servicios
         /// <param name="p_configuradores"></param>
         public ContextoBd(DbContextOptions<TContexto> p_opciones, IEnumerable<IConfiguradorDeContextoBd<TContexto>> p_configuradores) : base(p_opciones)
         { 
-            this.p_configuradores = p_configuradores;
+            configuradores = p_configuradores;
             
             // The extension is added when the options are built and carries the controller of this
             // connection.
@@ -37,12 +37,12 @@ namespace Dalrazo.EF.Servicios
         /// <inheritdoc/>
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
-            foreach (var confi in p_configuradores)
+            foreach (var configurador in configuradores)
             {
                 // Only configurators for this context's controller are applied, so Oracle and
                 // SQLite mappings can differ for the same context type.
-                if (confi.Controlador != controlador) continue;
-                confi.Configurar(modelBuilder);
+                if (configurador.Controlador != controlador) continue;
+                configurador.Configurar(modelBuilder);
             }
         }
 

@@ -40,15 +40,15 @@ namespace Dalrazo.Inyecciones.Configuraciones
         public static OpcionesDeInyeccionDeEF EF(this ProveedorDeOpcionesDeInyeccion p_proveedor)
         {
             // Get-or-create, so every caller shares a single options instance per provider.
-            var self = p_proveedor.Dame<OpcionesDeInyeccionDeEF>();
-            if (self is null)
+            var opciones = p_proveedor.Dame<OpcionesDeInyeccionDeEF>();
+            if (opciones is null)
             {
-                self = new OpcionesDeInyeccionDeEF();
+                opciones = new OpcionesDeInyeccionDeEF();
                 // Stored so that later calls to EF return this same instance.
-                p_proveedor.Asigna(self);
+                p_proveedor.Asigna(opciones);
             }
 
-            return self;
+            return opciones;
         }
     }
 }
