@@ -39,8 +39,7 @@ namespace Dalrazo.EF.Servicios
             else 
             {
                 //Si existe, utilizamos una unidad de trabajo EF
-                var ctx = proveedor.DameContexto();
-                return new UnidadDeTrabajoEF(ctx);
+                return new UnidadDeTrabajoEF(proveedor.DameContexto());
             }
         }
     }
